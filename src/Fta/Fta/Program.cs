@@ -7,8 +7,6 @@ using System.Windows.Threading;
 using ProjectBase.Tools.Logging.Wrapper;
 using ProjectBase.Logging;
 using System.Reflection;
-using Topshelf.HostConfigurators;
-using Topshelf.ServiceConfigurators;
 using Fta.Core;
 
 namespace Fta

@@ -1,0 +1,7 @@
+namespace Fta.Core
+{
+    public interface ILicenseManager
+    {
+        bool LicenseValidity();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Fta.Core
+{
+    public class NoLicenseManager : ILicenseManager
+    {
+        public bool LicenseValidity()
+        {
+            return false;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Fta.JobProcessors
+{
+    public interface IJobProcessorFactory
+    {
+        IJobProcessor CreateProcessor();
+    }
+}

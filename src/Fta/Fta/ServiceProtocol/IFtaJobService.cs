@@ -1,0 +1,11 @@
+using System.ServiceModel;
+
+namespace Fta.ServiceProtocol
+{
+    [ServiceContract]
+    public interface IFtaJobService
+    {
+        [OperationContract]
+        void SubmitJob(TransferJob job);
+    }
+}

@@ -1,0 +1,10 @@
+namespace Fta.ServiceProtocol
+{
+    public enum JobState
+    {
+        Running,
+        Completed,
+        Failed,
+        Cancelled
+    }
+}
