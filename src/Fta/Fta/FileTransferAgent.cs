@@ -23,7 +23,7 @@ namespace Fta
 
         private ILicenseManager _license;
 
-        public FileTransferAgent(string sessionId, string applicationId, IJobProcessorFactory processorFactory, ILicenseManager license, EventHandler<Message> jobListeningDeletegate)
+        public FileTransferAgent(string sessionId, string applicationId, IJobProcessorFactory processorFactory, ILicenseManager license, EventHandler<Message> jobListeningDelegate)
         {
             _license = license;
 
@@ -35,9 +35,9 @@ namespace Fta
 
             this._configService = CreateConfigService(_notificationSender, sessionId);
             this._jobService = CreateJobService();
-            if (jobListeningDeletegate != null)
+            if (jobListeningDelegate != null)
             {
-                this._jobService.JobRecieved += jobListeningDeletegate;
+                this._jobService.JobReceived += jobListeningDelegate;
             }
         }
 

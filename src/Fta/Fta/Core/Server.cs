@@ -17,7 +17,7 @@ namespace Fta.Core
         private readonly ServiceHost _host;
         private readonly CultureInfo _culture;
 
-        public event EventHandler<Message> JobRecieved;
+        public event EventHandler<Message> JobReceived;
 
         private Server(T service, CultureInfo culture)
         {
@@ -53,7 +53,7 @@ namespace Fta.Core
         public object AfterReceiveRequest(ref Message request, IClientChannel channel, InstanceContext instanceContext)
         {
             Thread.CurrentThread.CurrentCulture = _culture;
-            var handler = JobRecieved;
+            var handler = JobReceived;
             if (handler != null)
             {
                 var buffer = request.CreateBufferedCopy(int.MaxValue);
