@@ -44,8 +44,7 @@ namespace Fta
             _ni.ContextMenu.MenuItems.Add(menuItem);
 
             // Create TrayIcon equipment
-            string toolTip = string.Format("FTA {0}", Assembly.GetExecutingAssembly().GetName().Version);
-            _ni.Text = toolTip;
+            _ni.Text = string.Format("FTA {0}", Assembly.GetExecutingAssembly().GetName().Version);
             _ni.Icon = global::Fta.Properties.Resources.FileTransfer_IN;
             _ni.Visible = true;
 
